@@ -13,13 +13,16 @@ public class S_UI_Tutorial : MonoBehaviour
     }
 
     /// <summary>
-    /// The T key is read, but nothing happens when it is pressed yet.
+    /// T opens the tutorial window when it is shut and shuts it when open; the message says what
+    /// the next T does.
     /// </summary>
     void Update()
     {
         if (Keyboard.current.tKey.wasPressedThisFrame)
         {
-
+            tutorialWindow.SetActive(!tutorialWindow.activeSelf);
+            messageEnableTutorial.SetActive(!tutorialWindow.activeSelf);
+            messageDisableTutorial.SetActive(tutorialWindow.activeSelf);
         }
     }
 }

@@ -99,7 +99,7 @@ namespace Start
             return key != null;
         }
 
-        static string F(float f) => f.ToString("0.##", Inv);
+        static string F(float f) => (Math.Abs(f) < 0.005f ? 0 : f).ToString("0.##", Inv);
         static string V(Vector3 v) => $"({F(v.x)}, {F(v.y)}, {F(v.z)})";
 
         static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
@@ -186,7 +186,8 @@ namespace Start
             if (camera != null)
             {
                 Transform t = camera.transform;
-                string centre = Physics.Raycast(new Ray(t.position, t.forward), out RaycastHit hit, 1000f, ~0)
+                int solid = ~(1 << LayerMask.NameToLayer("CollideWithPlayer"));
+                string centre = Physics.Raycast(new Ray(t.position, t.forward), out RaycastHit hit, 1000f, solid)
                     ? $"{hit.collider.name} at {F(hit.distance)}" : "nothing";
                 output.WriteLine($"view: camera at {V(t.position)} facing {V(t.forward)}, centre on {centre}");
             }
@@ -210,9 +211,9 @@ namespace Start
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(HideInInspector)) && !f.IsNotSerialized)
                         output.WriteLine($"    {f.Name}: {Value(f.GetValue(c))}");
-                if (type.Assembly == typeof(Engine).Assembly)
+                if (type.Assembly == typeof(Engine).Assembly && !(c is Transform))
                     foreach (PropertyInfo p in type.GetProperties(BindingFlags.Instance | BindingFlags.Public))
-                        if (p.DeclaringType != typeof(Component) && p.DeclaringType != typeof(UnityEngine.Object) && p.GetIndexParameters().Length == 0 && p.PropertyType != typeof(Transform))
+                        if (p.SetMethod != null && p.SetMethod.IsPublic && p.DeclaringType != typeof(Component) && p.DeclaringType != typeof(UnityEngine.Object))
                             output.WriteLine($"    {p.Name}: {Value(p.GetValue(c))}");
             }
         }
@@ -227,6 +228,7 @@ namespace Start
                 case float f: return F(f);
                 case bool b: return b ? "true" : "false";
                 case Vector3 v: return V(v);
+                case LayerMask mask: return mask.value.ToString(Inv);
                 case string s: return "\"" + s.Replace("\n", " / ") + "\"";
                 case IDictionary dictionary: return "{" + string.Join(", ", dictionary.Keys.Cast<object>().Select(k => k + ": " + Value(dictionary[k]))) + "}";
                 case IEnumerable list: return "[" + string.Join(", ", list.Cast<object>().Select(Value)) + "]";

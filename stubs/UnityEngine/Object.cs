@@ -127,7 +127,7 @@ namespace UnityEngine
             c.gameObject = this;
             c.name = name;
             components.Add(c);
-            Engine.RegisterComponent(c);
+            if (!isAsset) Engine.RegisterComponent(c);
             if (live && activeInHierarchy) Engine.Wake(c);
             return c;
         }

@@ -237,7 +237,9 @@ namespace UnityEngine
                     var a = mine.WorldBox;
                     var b = other.WorldBox;
                     if (!Overlap(a, b)) continue;
-                    if (!body.isKinematic) PushOut(body, a, b);
+                    Rigidbody otherBody = bodies[other];
+                    bool otherMoves = otherBody != null && !otherBody.isKinematic;
+                    if (!body.isKinematic) PushOut(body, a, b, otherMoves ? otherBody.mass / (body.mass + otherBody.mass) : 1f);
                     var pair = Order(mine, other);
                     if (seenContacts.Add(pair) && !contactPairs.Contains(pair))
                     {
@@ -274,7 +276,8 @@ namespace UnityEngine
 
         static (Collider, Collider) Order(Collider a, Collider b) => a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a);
 
-        static void PushOut(Rigidbody body, (Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b)
+        /// <summary>Moves the body its share of the way out along the shallowest axis.</summary>
+        static void PushOut(Rigidbody body, (Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b, float share)
         {
             float[] push =
             {
@@ -286,7 +289,7 @@ namespace UnityEngine
             for (int i = 1; i < 6; i++)
                 if (Math.Abs(push[i]) < Math.Abs(push[best])) best = i;
             Vector3 axis = best < 2 ? Vector3.right : best < 4 ? Vector3.up : Vector3.forward;
-            body.transform.position += axis * push[best];
+            body.transform.position += axis * (push[best] * share);
             float into = Vector3.Dot(body.linearVelocity, axis) * Math.Sign(push[best]);
             if (into < 0) body.linearVelocity -= axis * Vector3.Dot(body.linearVelocity, axis);
         }
