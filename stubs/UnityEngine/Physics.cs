@@ -60,11 +60,13 @@ namespace UnityEngine
             get
             {
                 var (center, size) = LocalBox;
+                Vector3 position = transform.position, scale = transform.lossyScale;
+                Quaternion rotation = transform.rotation;
                 Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue), max = -min;
                 for (int i = 0; i < 8; i++)
                 {
                     Vector3 corner = center + new Vector3((i & 1) == 0 ? -size.x / 2 : size.x / 2, (i & 2) == 0 ? -size.y / 2 : size.y / 2, (i & 4) == 0 ? -size.z / 2 : size.z / 2);
-                    Vector3 p = transform.TransformPoint(corner);
+                    Vector3 p = position + rotation * Vector3.Scale(scale, corner);
                     min = new Vector3(Math.Min(min.x, p.x), Math.Min(min.y, p.y), Math.Min(min.z, p.z));
                     max = new Vector3(Math.Max(max.x, p.x), Math.Max(max.y, p.y), Math.Max(max.z, p.z));
                 }
@@ -224,47 +226,51 @@ namespace UnityEngine
                 if (!body.destroyed && body.gameObject.live) body.Integrate(dt);
 
             Collider[] all = Colliders(~0).ToArray();
-            var bodies = all.ToDictionary(c => c, c => c.attachedRigidbody);
+            int n = all.Length;
+            var bodies = new Rigidbody[n];
+            var boxes = new (Vector3 min, Vector3 max)[n];
+            var parts = new Dictionary<Rigidbody, List<int>>();
+            for (int i = 0; i < n; i++)
+            {
+                bodies[i] = all[i].attachedRigidbody;
+                boxes[i] = all[i].WorldBox;
+                if (bodies[i] == null) continue;
+                if (!parts.TryGetValue(bodies[i], out List<int> list)) parts[bodies[i]] = list = new List<int>();
+                list.Add(i);
+            }
             var seenContacts = new HashSet<(Collider, Collider)>();
             var seenTriggers = new HashSet<(Collider, Collider)>();
-            foreach (Collider mine in all)
-            {
-                Rigidbody body = bodies[mine];
-                if (body == null || mine.isTrigger) continue;
-                foreach (Collider other in all)
+            // Sweep along x: only boxes whose x ranges meet can overlap.
+            int[] order = Enumerable.Range(0, n).OrderBy(i => boxes[i].min.x).ToArray();
+            for (int a = 0; a < n; a++)
+                for (int b = a + 1; b < n && boxes[order[b]].min.x <= boxes[order[a]].max.x; b++)
                 {
-                    if (other.isTrigger || bodies[other] == body || mine.destroyed || other.destroyed) continue;
-                    var a = mine.WorldBox;
-                    var b = other.WorldBox;
-                    if (!Overlap(a, b)) continue;
-                    Rigidbody otherBody = bodies[other];
-                    bool otherMoves = otherBody != null && !otherBody.isKinematic;
-                    if (!body.isKinematic) PushOut(body, a, b, otherMoves ? otherBody.mass / (body.mass + otherBody.mass) : 1f);
-                    var pair = Order(mine, other);
-                    if (seenContacts.Add(pair) && !contactPairs.Contains(pair))
+                    int i = order[a], j = order[b];
+                    Rigidbody bi = bodies[i], bj = bodies[j];
+                    if ((bi == null && bj == null) || bi == bj || (all[i].isTrigger && all[j].isTrigger) || !Overlap(boxes[i], boxes[j])) continue;
+                    if (all[i].isTrigger || all[j].isTrigger)
                     {
-                        SendTo(mine, "OnCollisionEnter", new Collision { collider = other });
-                        SendTo(other, "OnCollisionEnter", new Collision { collider = mine });
+                        var pair = all[i].isTrigger ? (all[i], all[j]) : (all[j], all[i]);
+                        seenTriggers.Add(pair);
+                        string message = triggerPairs.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter";
+                        SendTo(pair.Item1, message, pair.Item2);
+                        SendTo(pair.Item2, message, pair.Item1);
+                        continue;
+                    }
+                    var boxI = boxes[i];
+                    float mi = Moves(bi) ? bi.mass : 0, mj = Moves(bj) ? bj.mass : 0;
+                    if (mi > 0) Shift(parts[bi], boxes, PushOut(bi, boxI, boxes[j], mj > 0 ? mj / (mi + mj) : 1f));
+                    if (mj > 0) Shift(parts[bj], boxes, PushOut(bj, boxes[j], boxI, mi > 0 ? mi / (mi + mj) : 1f));
+                    var contact = Order(all[i], all[j]);
+                    if (seenContacts.Add(contact) && !contactPairs.Contains(contact))
+                    {
+                        SendTo(all[i], "OnCollisionEnter", new Collision { collider = all[j] });
+                        SendTo(all[j], "OnCollisionEnter", new Collision { collider = all[i] });
                     }
                 }
-            }
             contactPairs.Clear();
             contactPairs.UnionWith(seenContacts);
 
-            foreach (Collider trigger in all.Where(c => c.isTrigger))
-                foreach (Collider other in all)
-                {
-                    if (other == trigger || trigger.destroyed || other.destroyed) continue;
-                    Rigidbody tb = bodies[trigger], ob = bodies[other];
-                    if ((tb == null && ob == null) || (tb != null && tb == ob)) continue;
-                    if (other.isTrigger && other.GetHashCode() < trigger.GetHashCode()) continue;
-                    if (!Overlap(trigger.WorldBox, other.WorldBox)) continue;
-                    var pair = (trigger, other);
-                    seenTriggers.Add(pair);
-                    string message = triggerPairs.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter";
-                    SendTo(trigger, message, other);
-                    SendTo(other, message, trigger);
-                }
             foreach (var (trigger, other) in triggerPairs.Except(seenTriggers).ToArray())
             {
                 if (trigger) SendTo(trigger, "OnTriggerExit", other);
@@ -274,10 +280,17 @@ namespace UnityEngine
             triggerPairs.UnionWith(seenTriggers);
         }
 
+        static bool Moves(Rigidbody body) => body != null && !body.isKinematic;
+
+        static void Shift(List<int> parts, (Vector3 min, Vector3 max)[] boxes, Vector3 moved)
+        {
+            foreach (int part in parts) boxes[part] = (boxes[part].min + moved, boxes[part].max + moved);
+        }
+
         static (Collider, Collider) Order(Collider a, Collider b) => a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a);
 
         /// <summary>Moves the body its share of the way out along the shallowest axis.</summary>
-        static void PushOut(Rigidbody body, (Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b, float share)
+        static Vector3 PushOut(Rigidbody body, (Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b, float share)
         {
             float[] push =
             {
@@ -289,9 +302,11 @@ namespace UnityEngine
             for (int i = 1; i < 6; i++)
                 if (Math.Abs(push[i]) < Math.Abs(push[best])) best = i;
             Vector3 axis = best < 2 ? Vector3.right : best < 4 ? Vector3.up : Vector3.forward;
-            body.transform.position += axis * (push[best] * share);
+            Vector3 moved = axis * (push[best] * share);
+            body.transform.position += moved;
             float into = Vector3.Dot(body.linearVelocity, axis) * Math.Sign(push[best]);
             if (into < 0) body.linearVelocity -= axis * Vector3.Dot(body.linearVelocity, axis);
+            return moved;
         }
 
         /// <summary>A message goes to the collider's object and, when another, its body's object.</summary>
