@@ -20,6 +20,7 @@ namespace Tests
             Time.timeScale = 1;
             Engine.QuitRequested = false;
             Engine.Events.Clear();
+            Random.InitState(1);
             Engine.LoadSceneNow(scene);
             commands = new Commands(output);
         }
