@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
 
 namespace UnityEngine
@@ -23,7 +24,7 @@ namespace UnityEngine
         internal static bool building, buildingAssets;
         internal static int frameCount, activeScene = -1, pendingScene = -1;
         static float fixedAccumulator;
-        static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string), Action<MonoBehaviour, object>> messageCache = new Dictionary<(Type, string), Action<MonoBehaviour, object>>();
 
         /// <summary>Lines the screen shows once: sounds started and addresses opened.</summary>
         public static readonly List<string> Events = new List<string>();
@@ -152,28 +153,36 @@ namespace UnityEngine
             if (mb.enabled) Send(mb, "OnEnable");
         }
 
-        public static void Send(MonoBehaviour target, string message, params object[] args)
+        internal static void Send(MonoBehaviour target, string message, object argument = null)
         {
-            MethodInfo method = FindMessage(target.GetType(), message);
-            if (method == null) return;
+            Action<MonoBehaviour, object> call = FindMessage(target.GetType(), message);
+            if (call == null) return;
             try
             {
-                method.Invoke(target, method.GetParameters().Length == 0 ? null : args);
+                call(target, argument);
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                Report(target, message, e.InnerException);
+                Report(target, message, e);
             }
         }
 
-        internal static bool HasMessage(MonoBehaviour target, string message) => FindMessage(target.GetType(), message) != null;
-
-        static MethodInfo FindMessage(Type type, string message)
+        /// <summary>The message method, by name, made into a call once for each type.</summary>
+        static Action<MonoBehaviour, object> FindMessage(Type type, string message)
         {
-            if (messageCache.TryGetValue((type, message), out MethodInfo found)) return found;
-            for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
-                found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+            if (messageCache.TryGetValue((type, message), out var found)) return found;
+            MethodInfo method = null;
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && method == null; t = t.BaseType)
+                method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(m => m.Name == message && m.GetParameters().Length <= 1);
+            if (method != null)
+            {
+                var target = Expression.Parameter(typeof(MonoBehaviour));
+                var argument = Expression.Parameter(typeof(object));
+                var parameters = method.GetParameters().Select(p => Expression.Convert(argument, p.ParameterType));
+                found = Expression.Lambda<Action<MonoBehaviour, object>>(
+                    Expression.Call(Expression.Convert(target, type), method, parameters), target, argument).Compile();
+            }
             return messageCache[(type, message)] = found;
         }
 

@@ -161,6 +161,7 @@ namespace UnityEngine
             }
             components.Remove(c);
             c.destroyed = true;
+            Engine.components.Remove(c);
         }
 
         public void SetActive(bool value)
@@ -202,6 +203,7 @@ namespace UnityEngine
                     mb.StopAllCoroutines();
                 }
                 c.destroyed = true;
+                Engine.components.Remove(c);
             }
             if (transform.parentTransform != null) transform.parentTransform.children.Remove(transform);
             destroyed = true;
