@@ -122,6 +122,9 @@ namespace Start
             // Generator: levers and deposits on the left wall, weak points through the walls.
             var generator = Add<S_PlayerShip_Modules_ElectricGenerator>("Module_Generator", t, new Vector3(-3, 0, 2));
             generator.electricGeneratorLever = Lever("PlayerShip_Lever_Generator", t, new Vector3(3.75f, 1.4f, 1), S_Interactables_BasicLever.LeverType.Generator);
+            // The generator starts on, so its lever does too; a lever that starts on keeps the off pose set here.
+            generator.electricGeneratorLever.leverInitialState = true;
+            generator.electricGeneratorLever.localOffEulers = new Vector3(0, 180, 0);
             generator.meshRendererWithEmission = new MeshRenderer[0];
             generator.myAudioSource = Audio("GeneratorAudio", generator.transform);
             generator.clip_ElectricityOff = Asset<AudioClip>("ElectricityOff");
