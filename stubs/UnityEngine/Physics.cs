@@ -257,6 +257,9 @@ namespace UnityEngine
                         SendTo(pair.Item2, message, pair.Item1);
                         continue;
                     }
+                    // A kinematic body carried inside another (the seated pilot) rides with it: its box, turned
+                    // with the carrier, would otherwise push the carrier out of its own passenger.
+                    if (Rides(bi, bj) || Rides(bj, bi)) continue;
                     var boxI = boxes[i];
                     float mi = Moves(bi) ? bi.mass : 0, mj = Moves(bj) ? bj.mass : 0;
                     if (mi > 0) Shift(parts[bi], boxes, PushOut(bi, boxI, boxes[j], mj > 0 ? mj / (mi + mj) : 1f));
@@ -281,6 +284,14 @@ namespace UnityEngine
         }
 
         static bool Moves(Rigidbody body) => body != null && !body.isKinematic;
+
+        static bool Rides(Rigidbody rider, Rigidbody carrier)
+        {
+            if (rider == null || carrier == null || !rider.isKinematic) return false;
+            for (Transform t = rider.transform.parent; t != null; t = t.parent)
+                if (t == carrier.transform) return true;
+            return false;
+        }
 
         static void Shift(List<int> parts, (Vector3 min, Vector3 max)[] boxes, Vector3 moved)
         {
