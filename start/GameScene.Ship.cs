@@ -35,7 +35,8 @@ namespace Start
             shipController.playerShipModel = model;
             shipController.Set("parentObject", t);
             shipController.Set("thrustForce", 300000f).Set("reverseForce", 150000f).Set("strafeForce", 200000f)
-                .Set("verticalForce", 200000f).Set("rollForce", 30000f).Set("rotationSpeed", 30000f);
+                .Set("verticalForce", 200000f).Set("rollForce", 30000f).Set("rotationSpeed", 30000f)
+                .Set("brakingForce", 150000f);
             Obj("KeyPosition_PlayerShip_Center", t, new Vector3(0, 1.5f, 1));
             shipController.shipCameraContainerInsideShip = Obj("ShipCameraMount_Inside", t, new Vector3(0, 1.6f, 7)).transform;
             shipController.shipCameraContainerOutsideShip = Obj("ShipCameraMount_Outside", t, new Vector3(0, 6, -16)).transform;
