@@ -35,8 +35,7 @@ public class S_EndScreen : MonoBehaviour
             storyScript.EndingStory();
         }
 
-        // Nothing sets playerHasExitWorld here, so the checks run every frame and EndingStory
-        // relies on its own guard against repeats.
+        // The checks stop once the ship has crossed the portal, so Continue hands the game back.
         if (!playerHasExitWorld)
         {
             // Swaps the mined-ore indicator for the cross-the-portal message once enough ore is
@@ -49,6 +48,7 @@ public class S_EndScreen : MonoBehaviour
 
             if (portal.playerExitsWithPortal)
             {
+                playerHasExitWorld = true;
                 S_GeneralControl.instance.playerHasFinished = true;
                 storyScript.EndingStory();
             }
