@@ -1,9 +1,10 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
-    /// <summary>Job 24: BRIDAVAN_Utils' library calls.</summary>
+    /// <summary>Job 24: the library calls no script makes: BRIDAVAN_Utils, the markers manager and the enemy spawner's.</summary>
     public class UtilsTests
     {
         static void Near(Vector3 expected, Vector3 actual) =>
@@ -54,6 +55,64 @@ namespace Tests
             Assert.Equal(0, third.childCount);
             Assert.True(child == null);
             Assert.True(third != null);
+        }
+
+        [Fact]
+        public void MarkersFollowAndFaceTheCameraAndGoWithTheirTarget()
+        {
+            Play play = new Play(1);
+            play.Run("hold Space 1.2");
+            var markers = GameObject.Find("WorldPositionMarkers").GetComponent<S_UI_WorldPositionMarkersManager>();
+            Transform camera = Camera.main.transform;
+            Transform kept = new GameObject("Beacon").transform, gone = new GameObject("Wreck").transform;
+            kept.position = camera.position + new Vector3(0, 0, 20);
+            gone.position = camera.position + new Vector3(5, 0, 0);
+
+            markers.AddMarker(kept);
+            markers.AddMarker(kept);
+            markers.AddMarker(gone);
+            markers.AddMarker(null);
+            Transform canvas = GameObject.Find("WorldMarkerCanvas").transform;
+            Assert.Equal(2, canvas.childCount);
+
+            kept.position += new Vector3(3, 0, 0);
+            play.Run("wait 0.1");
+            Transform marker = canvas.GetChild(0);
+            Assert.Equal("PositionMarker(Clone)", marker.name);
+            Near(kept.position, marker.position);
+            Near((camera.position - kept.position).normalized, marker.forward);
+            Assert.Equal((camera.position - kept.position).magnitude / 10, marker.localScale.x, 3);
+
+            // Removed, or its target destroyed: the marker goes too.
+            Object.Destroy(gone.gameObject);
+            markers.RemoveMarker(kept);
+            play.Run("wait 0.1");
+            Assert.Equal(0, canvas.childCount);
+        }
+
+        [Fact]
+        public void ForceSpawnUpToTheCapThenClearAllEnemies()
+        {
+            Play play = new Play(1);
+            play.Run("hold Space 1.2");
+            string inspected = play.Run("inspect EnemySpawner");
+            int cap = int.Parse(inspected.Split('\n').First(l => l.Contains("maxEnemiesAlive:")).Split(':')[1].Trim());
+            var spawner = S_GeneralControl.instance.enemySpawner;
+            for (int i = 0; i < cap + 2; i++) spawner.ForceSpawn();
+            Assert.Equal(cap, spawner.transform.childCount);
+            // Each one near the player, within the spawner's reach.
+            Vector3 player = GameObject.FindGameObjectWithTag("Player").transform.position;
+            foreach (Transform enemy in spawner.transform)
+            {
+                Assert.NotNull(enemy.GetComponent<M_Voidmite>());
+                Assert.True((enemy.position - player).magnitude <= 25.01f, "spawned at " + enemy.position);
+            }
+
+            spawner.ClearAllEnemies();
+            play.Run("wait 0.1");
+            Assert.Equal(0, spawner.transform.childCount);
+            spawner.ForceSpawn();
+            Assert.Equal(1, spawner.transform.childCount);
         }
     }
 }
