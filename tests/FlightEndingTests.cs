@@ -36,7 +36,7 @@ namespace Tests
             Assert.True(ShipBody.linearVelocity.magnitude < 0.5f, "C: " + ShipBody.linearVelocity);
 
             // Each key moves the ship its way along the ship's axes.
-            foreach (var (key, way) in new[] { ("S", Vector3.back), ("D", Vector3.right), ("A", Vector3.left), ("Space", Vector3.up), ("LeftControl", Vector3.down) })
+            foreach (var (key, way) in new[] { ("S", -Vector3.forward), ("D", Vector3.right), ("A", Vector3.left), ("Space", Vector3.up), ("LeftControl", Vector3.down) })
             {
                 Vector3 before = ShipAt;
                 play.Run($"hold {key} 0.4", "hold C 0.2");
@@ -52,7 +52,7 @@ namespace Tests
             Vector3 heading = ship.forward;
             play.Run("mouse 1000 0", "wait 0.1");
             Assert.True(ShipBody.angularVelocity.magnitude <= 3.001f, "turn: " + ShipBody.angularVelocity);
-            Assert.True(Vector3.Angle(heading, ship.forward) > 20, "mouse: " + ship.forward);
+            Assert.True(Vector3.Dot(heading, ship.forward) < 0.94f, "mouse: " + ship.forward);
 
             // The middle button swaps the inside camera for the outside one, behind the ship.
             string inside = play.Run("show"), outside = play.Run("press Mouse2", "show");
