@@ -24,7 +24,7 @@ namespace Start
         {
             // The marker is made before the general control so that, each frame, the control's
             // marker logic has the last word on whether it shows.
-            BuildWorldMarker();
+            S_UI_WorldPositionMarker marker = BuildWorldMarker();
             control = Add<S_GeneralControl>("GameControl");
             BuildSystems();
             BuildShip();
@@ -39,6 +39,7 @@ namespace Start
             control.player = player;
             control.audioListenerTransform = Obj("AudioListener").transform;
             control.gravitySource = shipController.transform;
+            marker.Set("targetCamera", playerCamera.GetComponent<Camera>());
         }
 
         static void BuildSystems()
@@ -65,7 +66,7 @@ namespace Start
             vfx.prefab_ParticlesVoidmite = Prefab(() => Obj("Particles_Voidmite"));
         }
 
-        static void BuildWorldMarker()
+        static S_UI_WorldPositionMarker BuildWorldMarker()
         {
             S_UI_WorldPositionMarker marker = Add<S_UI_WorldPositionMarker>("WorldMarker");
             marker.shipSprite = Asset<Sprite>("ShipMarker");
@@ -76,6 +77,7 @@ namespace Start
                 Image("ArrowGlow", Image("Arrow", root.transform).transform);
                 return root;
             }));
+            return marker;
         }
     }
 }
