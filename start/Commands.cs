@@ -24,7 +24,7 @@ namespace Start
         public static void Help(TextWriter output) => output.WriteLine(string.Join(Environment.NewLine,
             "wait S          runs S seconds of frames",
             "press K         K down for one frame, then up for one frame",
-            "hold K S        K held for S seconds of frames, then released",
+            "hold K [K..] S  K (and the other keys) held for S seconds of frames, then released",
             "mouse DX DY     one frame of mouse movement",
             "scroll up|down  one frame of the wheel",
             "aim NAME        turns to face the nearest active object whose name begins with NAME",
@@ -51,10 +51,11 @@ namespace Start
                     Engine.KeysHeld.Remove(key);
                     Engine.Run(1);
                     return true;
-                case "hold" when parts.Length == 3 && Key(parts[1], out string held) && Seconds(parts[2], out int heldFrames):
-                    Engine.KeysHeld.Add(held);
+                case "hold" when parts.Length >= 3 && Seconds(parts[^1], out int heldFrames) && parts[1..^1].All(k => Key(k, out _)):
+                    string[] held = parts[1..^1].Select(k => Key(k, out string key) ? key : null).ToArray();
+                    Engine.KeysHeld.UnionWith(held);
                     Engine.Run(heldFrames);
-                    Engine.KeysHeld.Remove(held);
+                    Engine.KeysHeld.ExceptWith(held);
                     Engine.Run(1);
                     return true;
                 case "mouse" when parts.Length == 3 && Number(parts[1], out float dx) && Number(parts[2], out float dy):
