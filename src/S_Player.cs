@@ -145,6 +145,8 @@ public class S_Player : MonoBehaviour
         S_PlayerShip.instance.voidChamber.PlayerRespawn();
         S_GeneralControl.instance.s_firstPersonController.enabled = true;
         S_GeneralControl.instance.s_FirstPersonControllerInSpace.enabled = false;
+        S_GeneralControl.instance.currentControlMode = S_GeneralControl.CurrentControlMode.FirstPerson_InsideShip;
+        S_GeneralControl.instance.sfx.ReturnToShip();
         S_GeneralControl.instance.s_firstPersonController.SetControlMode_PlayerInsideShip();
         playerTransform.position = S_PlayerShip.instance.rechargeStation.respawnOriginTransform.position;
         playerTransform.forward = S_PlayerShip.instance.rechargeStation.respawnOriginTransform.forward;
