@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -26,13 +27,19 @@ namespace Tests
 
         static void GoOutside(Play play) => play.Run(IntoTheChamber.Concat(new[] { "wait 4.5" }).Concat(OutOfTheDoor).ToArray());
 
+        /// <summary>How far the object in the centre of the view is, when its name begins with NAME; else 99.</summary>
+        static float Centre(string shown, string name)
+        {
+            Match seen = Regex.Match(shown, "centre on " + name + @"\S* at ([\d.]+)");
+            return seen.Success ? float.Parse(seen.Groups[1].Value, CultureInfo.InvariantCulture) : 99;
+        }
+
         /// <summary>Turns to the nearest NAME and floats to it, as a player does, until it is within reach.</summary>
         static string FloatTo(Play play, string name, float reach)
         {
             for (int i = 0; i < 40; i++)
             {
-                Match seen = Regex.Match(play.Run("aim " + name, "show"), @"centre on \S+ at ([\d.]+)");
-                float distance = seen.Success ? float.Parse(seen.Groups[1].Value, CultureInfo.InvariantCulture) : 99;
+                float distance = Centre(play.Run("aim " + name, "show"), "");
                 if (distance <= reach) return play.Run("show");
                 play.Run($"hold W {System.Math.Clamp((distance - reach - 1) / 4, 0.1f, 2f).ToString(CultureInfo.InvariantCulture)}", "wait 0.3");
             }
@@ -70,6 +77,67 @@ namespace Tests
             Assert.True(S_GeneralControl.instance.s_firstPersonController.enabled);
             Assert.True(S_GeneralControl.instance.s_firstPersonController.transform.up.y > 0.99f);
             Assert.True(Open(chamber.doorInside));
+        }
+
+        /// <summary>The camera's place and facing as the screen shows them.</summary>
+        static (Vector3 at, Vector3 facing) View(string shown)
+        {
+            float[] n = Regex.Match(shown, @"view: camera at \(([-\d.]+), ([-\d.]+), ([-\d.]+)\) facing \(([-\d.]+), ([-\d.]+), ([-\d.]+)\)")
+                .Groups.Values.Skip(1).Select(g => float.Parse(g.Value, CultureInfo.InvariantCulture)).ToArray();
+            return (new Vector3(n[0], n[1], n[2]), new Vector3(n[3], n[4], n[5]));
+        }
+
+        [Fact]
+        public void PlayerWalksRunsJumpsAndFloats()
+        {
+            Play play = new Play(1);
+            // Walking along the cabin at 3 u/s, running at 6, jumping off the floor and landing again.
+            Vector3 start = View(play.Run("hold Space 1.2", "show")).at;
+            Vector3 walked = View(play.Run("hold W 0.5", "show")).at;
+            Vector3 ran = View(play.Run("hold LeftShift W 0.5", "show")).at;
+            Assert.InRange(walked.z - start.z, 1.2f, 1.6f);
+            Assert.InRange(ran.z - walked.z, 2.5f, 3.1f);
+            Assert.InRange(View(play.Run("press Space", "wait 0.2", "show")).at.y, 1.6f, 2.2f);
+            Assert.Equal(1.4f, View(play.Run("wait 1", "show")).at.y);
+            Assert.Equal(new Vector3(1, 0, 0), View(play.Run("mouse 45 0", "show")).facing);
+
+            // The zones report the chamber and the cabin as the player walks between them.
+            Assert.Contains("F: use", FloatTo(play, "PlayerShip_Lever_VoidChamberInsideShip", 1.3f));
+            play.Run("press F", "wait 1", "aim Zone_VoidChamber", "hold W 1.6");
+            Assert.Contains("currentPlayerZone: InVoidChamberOrOutside", play.Run("inspect GameControl"));
+            Assert.Contains("currentPlayerZone: InsideShip", play.Run("hold S 0.8", "inspect GameControl"));
+
+            // In the space suit outside: thrust along each axis, roll and turn.
+            play.Run(IntoTheChamber.Skip(5).Concat(new[] { "wait 4.5" }).Concat(OutOfTheDoor).ToArray());
+            Transform body = S_GeneralControl.instance.s_FirstPersonControllerInSpace.transform;
+            foreach (var (key, sign, axis) in new[] { ("W", 1, 0), ("S", -1, 0), ("D", 1, 1), ("A", -1, 1), ("Space", 1, 2), ("LeftControl", -1, 2) })
+            {
+                Vector3 direction = sign * new[] { body.forward, body.right, body.up }[axis];
+                Vector3 from = View(play.Run("show")).at;
+                Vector3 moved = View(play.Run($"hold {key} 0.3", "wait 1", "show")).at - from;
+                Assert.True(Vector3.Dot(moved.normalized, direction) > 0.95f, key + " moved " + moved);
+            }
+            Vector3 up = body.up, facing = View(play.Run("show")).facing;
+            play.Run("hold Q 0.5", "wait 0.5");
+            Assert.InRange(Vector3.Angle(up, body.up), 3f, 90f);
+            Assert.InRange(Vector3.Angle(facing, View(play.Run("mouse 10 0", "show")).facing), 15f, 25f);
+        }
+
+        [Fact]
+        public void RespawnedPlayerWalkingOutOfTheShipTakesTheSpaceSuit()
+        {
+            // Handed to the space suit in the chamber, the player dies (X) and respawns inside (Space) before
+            // the outer door opens: the respawn brings back the walking mode and the door still opens.
+            Play play = new Play(1);
+            play.Run(IntoTheChamber.Concat(new[] { "wait 2.7" }).Concat(Enumerable.Repeat("press X", 6)).Append("press Space").ToArray());
+            Assert.Contains("currentControlMode: FirstPerson_InsideShip", play.Run("inspect GameControl"));
+            Assert.Contains("audioMixer: Mixer (snapshot InsideShip)", play.Run("inspect SFX"));
+            // Walking out of that door and off the floor, more than 15 units from the ship's centre, puts on the suit.
+            play.Run(IntoTheChamber.Skip(1).Take(6).Concat(new[] { "aim Door_Outside", "hold W 1" }).ToArray());
+            Assert.Contains("currentControlMode: FirstPerson_InsideShip", play.Run("inspect GameControl"));
+            string outside = play.Run("hold W 1", "wait 1", "inspect GameControl", "inspect Player");
+            Assert.Contains("currentControlMode: FirstPerson_OutsideShip", outside);
+            Assert.Contains("BRIDAVAN_FirstPersonControllerRigidbody (disabled)", outside);
         }
 
         [Fact]
@@ -128,6 +196,36 @@ namespace Tests
             string far = play.Run("hold W 9", "show");
             Assert.Contains(Marker + "ShipMarker", far);
             Assert.Equal("(0, 0, 0)", Position(play.Run("inspect Marker(Clone)")));
+        }
+
+        [Fact]
+        public void VoidmiteComesHitsAndDiesToTheBat()
+        {
+            Play play = new Play(1);
+            play.Run("hold Space 1.2");
+            // The missions before it met as the game counts them, then the thrusters repaired to 25:
+            // the spawner starts 11 s on, about t = 12 s, and its first voidmite comes 30 s later.
+            S_Player.instance.oilUnits = 2;
+            S_PlayerShip.instance.oilStation.oilToConsume = 1;
+            S_Player.instance.spaceDebrisUnits = 2;
+            S_PlayerShip.instance.thrusters.systemHealth = 25;
+            GoOutside(play);
+            Assert.Contains("inspect: nothing named Voidmite", play.Run("wait 27", "inspect Voidmite"));
+            string shown = "";
+            for (int i = 0; i < 100 && !shown.Contains("sound: VoidmiteAttack"); i++) shown = play.Run("wait 0.25", "show");
+            Assert.Contains("HealthBar: 0.85", shown);
+
+            string firstHit = null, hit = "";
+            for (int i = 0; i < 100 && !hit.Contains("sound: VoidmiteDead"); i++)
+            {
+                if (Centre(play.Run("aim Voidmite", "show"), "Voidmite") > 1.6f) { play.Run("wait 0.1"); continue; }
+                hit = play.Run("press Mouse0", "wait 0.15", "show", "inspect Voidmite", "wait 0.3");
+                firstHit ??= hit;
+            }
+            Assert.Contains("sound: VoidmiteHurt", firstHit);
+            Assert.Contains("currentState: Recoil", firstHit);
+            Assert.Contains("sound: VoidmiteDead", hit);
+            Assert.Contains("Particles_Voidmite(Clone): active true", play.Run("inspect Particles_Voidmite"));
         }
 
         static string Position(string inspected) => Regex.Match(inspected, @"position (\([^)]*\))").Groups[1].Value;
