@@ -146,12 +146,12 @@ namespace Tests
             Play play = new Play(1);
             GoOutside(play);
             Assert.Contains("F: collect the metal scraps", FloatTo(play, "SpaceDebris", 1.4f));
-            string debris = play.Run("inspect SpaceDebris").Split('\n')[0];
             string after = play.Run("press F", "show");
             Assert.Contains("Metal scraps collected", after);
             Assert.Contains("ScrapCount: 1", after);
             Assert.Contains("sound: MetalScrapsCollected", after);
-            Assert.NotEqual(debris, play.Run("inspect SpaceDebris").Split('\n')[0]);
+            // The debris is gone from in front of the player, and its prompt with it.
+            Assert.DoesNotContain("F: collect the metal scraps", after);
         }
 
         /// <summary>The mining bar shows only while the button is held, so it is read from the interactor.</summary>
@@ -165,7 +165,6 @@ namespace Tests
             // The bat is in hand: the rock asks for the drill.
             Assert.Contains("You need the drill (2) to mine this", FloatTo(play, "Asteroid_Oil", 1.8f));
             Assert.Contains("Hold the left button to drill", play.Run("press 2", "show"));
-            string rock = play.Run("inspect Asteroid_Oil").Split('\n')[0];
             play.Run("hold Mouse0 2");
             float drilled = MiningBar();
             // Looking away for 4 s drains a second of the progress.
@@ -176,8 +175,8 @@ namespace Tests
             string mined = play.Run("hold Mouse0 3.2", "show");
             Assert.Contains("Oil mineral collected", mined);
             Assert.Contains("OilCount: 1", mined);
+            Assert.DoesNotContain("Hold the left button to drill", mined);
             Assert.Contains("Particles_Oil(Clone): active true", play.Run("inspect Particles_Oil"));
-            Assert.NotEqual(rock, play.Run("inspect Asteroid_Oil").Split('\n')[0]);
         }
 
         [Fact]
@@ -213,13 +212,13 @@ namespace Tests
             Assert.Contains("inspect: nothing named Voidmite", play.Run("wait 27", "inspect Voidmite"));
             string shown = "";
             for (int i = 0; i < 100 && !shown.Contains("sound: VoidmiteAttack"); i++) shown = play.Run("wait 0.25", "show");
-            Assert.Contains("HealthBar: 0.85", shown);
+            Assert.Contains("PlayerResources/HealthBar: 0.85", shown);
 
             string firstHit = null, hit = "";
             for (int i = 0; i < 100 && !hit.Contains("sound: VoidmiteDead"); i++)
             {
                 if (Centre(play.Run("aim Voidmite", "show"), "Voidmite") > 1.6f) { play.Run("wait 0.1"); continue; }
-                hit = play.Run("press Mouse0", "wait 0.15", "show", "inspect Voidmite", "wait 0.3");
+                hit = play.Run("press Mouse0", "wait 0.15", "show", "inspect Voidmite(Clone)", "wait 0.3");
                 firstHit ??= hit;
             }
             Assert.Contains("sound: VoidmiteHurt", firstHit);
