@@ -119,8 +119,8 @@ namespace Tests
             }
             Vector3 up = body.up, facing = View(play.Run("show")).facing;
             play.Run("hold Q 0.5", "wait 0.5");
-            Assert.InRange(Vector3.Angle(up, body.up), 3f, 90f);
-            Assert.InRange(Vector3.Angle(facing, View(play.Run("mouse 10 0", "show")).facing), 15f, 25f);
+            Assert.InRange(Vector3.Dot(up, body.up), 0f, 0.9986f); // turned 3 to 90 degrees
+            Assert.InRange(Vector3.Dot(facing, View(play.Run("mouse 10 0", "show")).facing), 0.906f, 0.966f); // 15 to 25 degrees
         }
 
         [Fact]
