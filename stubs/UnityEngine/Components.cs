@@ -55,7 +55,6 @@ namespace UnityEngine
         public string state;
 
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool value) && value;
         public void Play(string stateName) => state = stateName;
     }
 
@@ -92,7 +91,7 @@ namespace UnityEngine
     {
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay, WorldSpace }
 
     public class Canvas : Behaviour
     {
@@ -111,7 +110,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Space, Escape, LeftShift, LeftControl, Mouse0, Mouse1, Mouse2 }
+    public enum KeyCode { A, C, D, E, K, Q, S, W, Space, Escape, LeftShift, LeftControl, Mouse0, Mouse1, Mouse2 }
 
     /// <summary>The legacy input manager, read from the keys and mouse the host sets.</summary>
     public static class Input
@@ -156,7 +155,7 @@ namespace UnityEngine.Audio
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On }
+    public enum ShadowCastingMode { }
 }
 
 namespace UnityEngine.Events

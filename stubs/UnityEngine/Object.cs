@@ -31,7 +31,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Copy(original, null, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Copy(original, parent, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Copy(original, null, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Copy(original, parent, position, rotation);
 
         public static void Destroy(Object obj)
@@ -57,8 +56,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static T FindAnyObjectByType<T>() where T : Object => FindAnyObjectByType<T>(FindObjectsInactive.Exclude);
     }
 
     public sealed class GameObject : Object
@@ -69,19 +66,15 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             this.components.Add(new Transform { gameObject = this });
             isAsset = Engine.building && Engine.buildingAssets;
             if (!isAsset) Engine.sceneObjects.Add(this);
-            foreach (Type t in components) AddComponent(t);
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         internal bool live => !isAsset && !destroyed && !Engine.building;
@@ -231,7 +224,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get => owner; internal set => owner = value; }
         public Transform transform => owner.transform;
-        public string tag { get => owner.tag; set => owner.tag = value; }
         public override string name { get => owner != null ? owner.name : base.name; set { if (owner != null) owner.name = value; else base.name = value; } }
         public T GetComponent<T>() => owner.GetComponent<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
@@ -255,8 +247,6 @@ namespace UnityEngine
         }
 
         internal bool EnabledSilently { set => enabledValue = value; }
-
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -393,12 +383,6 @@ namespace UnityEngine
             set => localRotation = Quaternion.Euler(value.x, value.y, value.z);
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value.x, value.y, value.z);
-        }
-
         public Vector3 forward
         {
             get => rotation * Vector3.forward;
@@ -419,7 +403,6 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public Transform root => parentTransform == null ? this : parentTransform.root;
 
         public void SetAsLastSibling()
         {
@@ -438,7 +421,6 @@ namespace UnityEngine
         }
 
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
 
         public void Rotate(Vector3 axis, float angle) => rotation = rotation * Quaternion.AngleAxis(angle, axis);
 
