@@ -50,7 +50,8 @@ namespace Tests
             play.Run("hold E 1");
             Assert.True(ship.up.x > 0.05f, "E: " + ship.up);
             Vector3 heading = ship.forward;
-            play.Run("mouse 1000 0", "wait 0.1");
+            // Two frames of movement: a frame with no fixed step in it would drop a single one.
+            play.Run("mouse 1000 0", "mouse 1000 0", "wait 0.1");
             Assert.True(ShipBody.angularVelocity.magnitude <= 3.001f, "turn: " + ShipBody.angularVelocity);
             Assert.True(Vector3.Dot(heading, ship.forward) < 0.94f, "mouse: " + ship.forward);
 

@@ -58,6 +58,7 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             pendingDestroys.Clear();
+            fixedAccumulator = 0;
             activeScene = buildIndex;
             building = true;
             try { sceneBuilders[buildIndex](); }
