@@ -126,7 +126,6 @@ namespace Start
             // The generator starts on, so its lever does too; a lever that starts on keeps the off pose set here.
             generator.electricGeneratorLever.leverInitialState = true;
             generator.electricGeneratorLever.localOffEulers = new Vector3(0, 180, 0);
-            generator.meshRendererWithEmission = new MeshRenderer[0];
             generator.myAudioSource = Audio("GeneratorAudio", generator.transform);
             generator.clip_ElectricityOff = Asset<AudioClip>("ElectricityOff");
             generator.clip_ElectricityOn = Asset<AudioClip>("ElectricityOn");

@@ -38,7 +38,6 @@ namespace Start
             control.voidChamber = ship.voidChamber;
             control.player = player;
             control.audioListenerTransform = Obj("AudioListener").transform;
-            control.gravitySource = shipController.transform;
             marker.Set("targetCamera", playerCamera.GetComponent<Camera>());
         }
 
