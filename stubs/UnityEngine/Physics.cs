@@ -107,27 +107,21 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
 
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: this.force += force / mass; break;
-                case ForceMode.Acceleration: this.force += force; break;
-                case ForceMode.Impulse: linearVelocity += force / mass; break;
-                case ForceMode.VelocityChange: linearVelocity += force; break;
-            }
-        }
+        public void AddForce(Vector3 force, ForceMode mode) => Apply(ref this.force, ref linearVelocity, force, mode);
 
         public void AddTorque(Vector3 torque) => AddTorque(torque, ForceMode.Force);
 
-        public void AddTorque(Vector3 torque, ForceMode mode)
+        public void AddTorque(Vector3 torque, ForceMode mode) => Apply(ref this.torque, ref angularVelocity, torque, mode);
+
+        /// <summary>Forces add to this step's acceleration; impulses change the velocity at once.</summary>
+        void Apply(ref Vector3 acceleration, ref Vector3 velocity, Vector3 amount, ForceMode mode)
         {
             switch (mode)
             {
-                case ForceMode.Force: this.torque += torque / mass; break;
-                case ForceMode.Acceleration: this.torque += torque; break;
-                case ForceMode.Impulse: angularVelocity += torque / mass; break;
-                case ForceMode.VelocityChange: angularVelocity += torque; break;
+                case ForceMode.Force: acceleration += amount / mass; break;
+                case ForceMode.Acceleration: acceleration += amount; break;
+                case ForceMode.Impulse: velocity += amount / mass; break;
+                case ForceMode.VelocityChange: velocity += amount; break;
             }
         }
 
