@@ -230,7 +230,7 @@ public class BRIDAVAN_FirstPersonControllerRigidbody : MonoBehaviour
         playerCamera.localRotation = Quaternion.Euler(rotationX, 0f, 0f);
 
         // Rotación del personaje (Y)
-        transform.Rotate(transform.up, mouseX);
+        transform.Rotate(Vector3.up, mouseX);
     }
 
     private void CheckGround()

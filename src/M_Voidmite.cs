@@ -514,12 +514,11 @@ public class M_Voidmite : MonoBehaviour
         {
             audioSource.PlayOneShot(clip_ReceiveDamage);
             healthBar.SetValue(myHealth / 100f);
-        }
 
-        // Recoil is entered even on the killing hit, but a dead voidmite's Update has no Recoil
-        // step to apply... state is overwritten to Dead by CreatureDead only if it ran first.
-        recoilDirection = hitDirection.normalized;
-        ChangeState(SkullState.Recoil);
+            // Only a hit that leaves it alive makes it recoil; the killing hit keeps the Dead state.
+            recoilDirection = hitDirection.normalized;
+            ChangeState(SkullState.Recoil);
+        }
     }
 
     public float DealDamage(float d)

@@ -90,9 +90,9 @@ public class S_EnemySpawner : MonoBehaviour
 
         Vector3? spawnPosition = FindValidSpawnPosition();
         float spawnDistanceFromPlayer = Random.Range(minSpawnDistanceFromPlayer, maxSpawnDistanceFromPlayer);
-        // The position found above is replaced by a point within a sphere of the player, up to
-        // maxSpawnDistanceFromPlayer.
-        spawnPosition = playerTransform.position + (spawnDistanceFromPlayer * Random.insideUnitSphere);
+        // Only when no valid position was found is a point within a sphere of the player, up to
+        // maxSpawnDistanceFromPlayer, used instead.
+        spawnPosition ??= playerTransform.position + (spawnDistanceFromPlayer * Random.insideUnitSphere);
 
         GameObject enemy = Instantiate(enemyPrefab, spawnPosition.Value, Quaternion.identity, transform);
 
@@ -126,6 +126,7 @@ public class S_EnemySpawner : MonoBehaviour
                     continue; // Try again if the point is on screen
                 }
             }
+            return potentialSpawn;
         }
 
         // Could not find valid spawn position after several attempts

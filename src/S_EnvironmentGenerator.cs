@@ -201,7 +201,7 @@ public class S_EnvironmentGenerator : MonoBehaviour
             if (rb != null)
             {
                 rb.useGravity = false;
-                rb.mass = parameters.mass * transform.localScale.x;
+                rb.mass = parameters.mass * scale;
 
                 // Normalising gives a random unit direction, so the speed equals randomVelocity
                 // exactly. For example, 0.5 gives a speed of 0.5.

@@ -185,6 +185,8 @@ public class S_Interactables_BasicLever : MonoBehaviour, IInteractable
     // CHANGING LEVER STATE
     public void SetLeverStateNoNotify(bool s)
     {
+        // A lever already in that state keeps its pose instead of swinging away and back.
+        if (leverCurrentState == s) return;
         leverCurrentState = s;
         DefineVisuals();
     }

@@ -48,7 +48,7 @@ public class S_MissionLog : MonoBehaviour
         {
             StartCoroutine(FadePanel(0f, () =>
             {
-                currentMissionID = null;
+                if (currentMissionID == id) currentMissionID = null;
                 onComplete?.Invoke(); // Ejecuta la función SOLO después de ocultarse
             }));
         }

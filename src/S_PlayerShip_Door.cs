@@ -93,7 +93,8 @@ public class S_PlayerShip_Door : MonoBehaviour
         if (isOpen)
         {
             isOpen = false;
-            // This close bypasses SetDoorState and does not stop a move already running.
+            // This close bypasses SetDoorState, so it stops a move already running itself.
+            if (doorCoroutine != null) StopCoroutine(doorCoroutine);
             doorCoroutine = StartCoroutine(MoveDoorParts(false));
         }
     }

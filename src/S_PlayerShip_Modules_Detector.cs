@@ -64,9 +64,9 @@ public class S_PlayerShip_Modules_Detector : MonoBehaviour
     {
         float prevHealth = systemHealth;
         // Health clamps at 0; the broken notice fires only on the hit that takes it from above
-        // zero to below zero.
+        // zero to zero or below.
         systemHealth -= damage;
-        if (systemHealth < 0)
+        if (systemHealth <= 0)
         {
             systemHealth = 0;
             if (prevHealth > 0)
@@ -76,7 +76,7 @@ public class S_PlayerShip_Modules_Detector : MonoBehaviour
         }
         else
         {
-            // Any hit that leaves health at or above zero also raises the under-attack notice.
+            // Any hit that leaves health above zero also raises the under-attack notice.
             S_PlayerShip.instance.ShipUnderAttack();
         }
     }

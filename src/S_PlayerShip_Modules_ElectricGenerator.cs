@@ -62,7 +62,7 @@ public class S_PlayerShip_Modules_ElectricGenerator : MonoBehaviour
     {
         float prevHealth = systemHealth;
         systemHealth -= damage;
-        if(systemHealth < 0)
+        if(systemHealth <= 0)
         {
             systemHealth = 0;
             if (prevHealth > 0)

@@ -108,7 +108,7 @@ public class S_PlayerShip_Modules_Thrusters : MonoBehaviour
         // Health clamps at 0 and only the hit that crosses zero reports the break; other hits
         // raise the under-attack notice.
         systemHealth -= damage;
-        if (systemHealth < 0)
+        if (systemHealth <= 0)
         {
             systemHealth = 0;
             if (prevHealth > 0)

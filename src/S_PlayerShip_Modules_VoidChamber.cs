@@ -37,6 +37,11 @@ public class S_PlayerShip_Modules_VoidChamber : MonoBehaviour
 
     public void PlayerRespawn()
     {
+        // A cycle still running would reopen doors and hand over control later, so it is stopped
+        // and the levers it locked are freed.
+        StopAllCoroutines();
+        leverInsideTheShip.UnlockLever();
+        leverInsideTheChamber.UnlockLever();
         SetChamberState(ChamberState.Closed);
     }
 
@@ -103,8 +108,8 @@ public class S_PlayerShip_Modules_VoidChamber : MonoBehaviour
     {
         if (currentState == ChamberState.OpenToTheShip)
         {
-            // These coroutines are not stored or stopped; the chamber lever stays locked for the
-            // whole 5 s cycle, which is what keeps a second one from starting.
+            // These coroutines are not stored; only a respawn stops them. The chamber lever stays
+            // locked for the whole 5 s cycle, which is what keeps a second one from starting.
             StartCoroutine(Coroutine_DecompressingAndOpenShipToExterior());
             currentState = ChamberState.OpenToTheOutside;
         }

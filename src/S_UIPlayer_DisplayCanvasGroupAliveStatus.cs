@@ -21,6 +21,12 @@ public class S_UIPlayer_DisplayCanvasGroupAliveStatus : MonoBehaviour
         AliveStatusChanged(S_GeneralControl.instance.player.isAlive);
     }
 
+    private void OnDestroy()
+    {
+        // The event is static and outlives this object, so the handler is removed with it.
+        S_Player.OnAliveStatusChanged -= AliveStatusChanged;
+    }
+
     void AliveStatusChanged(bool newState)
     {
         if (myCanvasGroup == null)

@@ -40,8 +40,8 @@ public class S_UI_WorldPositionMarkersManager : MonoBehaviour
             if (kvp.Key == null) continue;
 
             kvp.Value.transform.position = kvp.Key.position;
-            // Forward points toward the camera, so the marker faces the viewer.
-            kvp.Value.transform.forward = targetCamera.transform.position - kvp.Value.transform.position;
+            // Forward points away from the camera, so the viewer sees the marker's front face.
+            kvp.Value.transform.forward = kvp.Value.transform.position - targetCamera.transform.position;
 
             float distance = Vector3.Distance(kvp.Value.transform.position, targetCamera.transform.position);
             // Scale grows with distance, e.g. 30 units away gives scale 3, to keep the on-screen

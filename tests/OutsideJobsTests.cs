@@ -101,6 +101,16 @@ namespace Tests
             Assert.Equal(1.4f, View(play.Run("wait 1", "show")).at.y);
             Assert.Equal(new Vector3(1, 0, 0), View(play.Run("mouse 45 0", "show")).facing);
 
+            // On a tilted ship the walking body turns about its own up, the ship's, and keeps it.
+            Transform model = S_GeneralControl.instance.s_ShipController.playerShipModel.transform;
+            Transform walker = S_GeneralControl.instance.s_firstPersonController.transform;
+            Quaternion level = walker.rotation;
+            model.rotation = walker.rotation = Quaternion.Euler(0, 0, 30);
+            play.Run("mouse 45 0");
+            Assert.True(Vector3.Dot(model.up, walker.up) > 0.9999f, "up turned to " + walker.up);
+            model.rotation = Quaternion.identity;
+            walker.rotation = level;
+
             // The zones report the chamber and the cabin as the player walks between them.
             Assert.Contains("F: use", FloatTo(play, "PlayerShip_Lever_VoidChamberInsideShip", 1.3f));
             play.Run("press F", "wait 1", "aim Zone_VoidChamber", "hold W 1.6");
@@ -124,20 +134,23 @@ namespace Tests
         }
 
         [Fact]
-        public void RespawnedPlayerWalkingOutOfTheShipTakesTheSpaceSuit()
+        public void RespawnDuringTheAirlockCycleStopsItAndTheAirlockWorksAgain()
         {
             // Handed to the space suit in the chamber, the player dies (X) and respawns inside (Space) before
-            // the outer door opens: the respawn brings back the walking mode and the door still opens.
+            // the outer door opens: the respawn brings back the walking mode, and the cycle opens no door later.
             Play play = new Play(1);
+            S_PlayerShip_Modules_VoidChamber chamber = S_PlayerShip.instance.voidChamber;
             play.Run(IntoTheChamber.Concat(new[] { "wait 2.7" }).Concat(Enumerable.Repeat("press X", 6)).Append("press Space").ToArray());
             Assert.Contains("currentControlMode: FirstPerson_InsideShip", play.Run("inspect GameControl"));
             Assert.Contains("audioMixer: Mixer (snapshot InsideShip)", play.Run("inspect SFX"));
-            // Walking out of that door and off the floor, more than 15 units from the ship's centre, puts on the suit.
-            play.Run(IntoTheChamber.Skip(1).Take(6).Concat(new[] { "aim Door_Outside", "hold W 1" }).ToArray());
+            play.Run("wait 3");
+            Assert.False(Open(chamber.doorOutside));
             Assert.Contains("currentControlMode: FirstPerson_InsideShip", play.Run("inspect GameControl"));
-            string outside = play.Run("hold W 1", "wait 1", "inspect GameControl", "inspect Player");
-            Assert.Contains("currentControlMode: FirstPerson_OutsideShip", outside);
-            Assert.Contains("BRIDAVAN_FirstPersonControllerRigidbody (disabled)", outside);
+
+            // Both levers are free again: the airlock takes the player out as before.
+            play.Run(IntoTheChamber.Skip(1).Concat(new[] { "wait 4.5" }).ToArray());
+            Assert.True(Open(chamber.doorOutside));
+            Assert.Contains("currentControlMode: FirstPerson_OutsideShip", play.Run("inspect GameControl"));
         }
 
         [Fact]
@@ -209,7 +222,8 @@ namespace Tests
             S_Player.instance.spaceDebrisUnits = 2;
             S_PlayerShip.instance.thrusters.systemHealth = 25;
             GoOutside(play);
-            Assert.Contains("inspect: nothing named Voidmite", play.Run("wait 27", "inspect Voidmite"));
+            // Floated a few units clear of the hull, so a voidmite's dash at the player cannot graze the ship.
+            Assert.Contains("inspect: nothing named Voidmite", play.Run("hold W 1", "wait 26", "inspect Voidmite"));
             string shown = "";
             for (int i = 0; i < 100 && !shown.Contains("sound: VoidmiteAttack"); i++) shown = play.Run("wait 0.25", "show");
             Assert.Contains("PlayerResources/HealthBar: 0.85", shown);
@@ -224,6 +238,7 @@ namespace Tests
             Assert.Contains("sound: VoidmiteHurt", firstHit);
             Assert.Contains("currentState: Recoil", firstHit);
             Assert.Contains("sound: VoidmiteDead", hit);
+            Assert.Contains("currentState: Dead", hit);
             Assert.Contains("Particles_Voidmite(Clone): active true", play.Run("inspect Particles_Voidmite"));
         }
 

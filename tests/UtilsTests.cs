@@ -80,7 +80,7 @@ namespace Tests
             Transform marker = canvas.GetChild(0);
             Assert.Equal("PositionMarker(Clone)", marker.name);
             Near(kept.position, marker.position);
-            Near((camera.position - kept.position).normalized, marker.forward);
+            Near((kept.position - camera.position).normalized, marker.forward);
             Assert.Equal((camera.position - kept.position).magnitude / 10, marker.localScale.x, 3);
 
             // Removed, or its target destroyed: the marker goes too.

@@ -7,8 +7,8 @@ using UnityEngine.UI;
 namespace ObvoDex.Astervoid
 {
     /// <summary>
-    /// Spawns notifications into two containers and raises OnNewNotification so the ones already
-    /// shown move up.
+    /// Spawns notifications into two containers and raises each container's event so the ones
+    /// already shown there move up.
     /// </summary>
     public class S_Notifications : MonoBehaviour
     {
@@ -38,6 +38,7 @@ namespace ObvoDex.Astervoid
         #region Events
         public delegate void NewNotification();
         public static event NewNotification OnNewNotification;
+        public static event NewNotification OnNewLevelUpNotification;
         #endregion
         #endregion
         #region Build-In Methods
@@ -68,11 +69,12 @@ namespace ObvoDex.Astervoid
         #region Public Methods
 
         /// <summary>
-        /// The event fires before the new notification's Start subscribes it, so only older
+        /// The event fires before the new notification is made and subscribes, so only older
         /// notifications shift up.
         /// </summary>
         public void ShowSimpleNotification(string text)
         {
+            if (OnNewNotification != null) OnNewNotification();
 
             // The prefab must carry S_Notifications_SingleNotification, or GetComponent returns
             // null and the calls below throw.
@@ -82,15 +84,13 @@ namespace ObvoDex.Astervoid
             singleNotificationScript.SetDuration(simpleNotificationDuration);
             singleNotificationScript.StartNotification();
             //Neue Notification wurde empfangen.
-
-            if (OnNewNotification != null) OnNewNotification();
         }
         /// <summary>
-        /// Raises the same event as ShowSimpleNotification, so either call shifts both simple and
-        /// level-up notifications.
+        /// Raises its own event, so only the level-up notifications in their container shift up.
         /// </summary>
         public void ShowLevelUpNotification(string levelUpText)
         {
+            if (OnNewLevelUpNotification != null) OnNewLevelUpNotification();
 
             S_Notifications_SkillLevelUp singleNotificationScript = Instantiate(prefab_SkillLevelUPNotification, skillLevelUPNotificationContainer).GetComponent<S_Notifications_SkillLevelUp>();
             singleNotificationScript.BeginNotification();
@@ -98,8 +98,6 @@ namespace ObvoDex.Astervoid
             singleNotificationScript.SetDuration(skillLevelUPNotificationDuration);
             singleNotificationScript.StartNotification();
             //Neue Notification wurde empfangen.
-
-            if (OnNewNotification != null) OnNewNotification();
         }
         #endregion
     }

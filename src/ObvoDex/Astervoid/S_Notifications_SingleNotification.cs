@@ -38,10 +38,10 @@ namespace ObvoDex.Astervoid
 
 
 
-        private void Start()
+        private void Awake()
         {
-            // Subscribing in Start keeps it from reacting to the event raised for its own
-            // creation.
+            // The event for its own creation is raised before it is made, so it does not move
+            // itself; subscribing at once lets a second notification in the same frame move it.
             S_Notifications.OnNewNotification += NewNotificationWasSend;
         }
         #endregion
@@ -69,6 +69,7 @@ namespace ObvoDex.Astervoid
         public void SetNotificationImage(Sprite sprite)
         {
             myImage.enabled = true;
+            myImage.gameObject.SetActive(true);
             myImage.sprite = sprite;
         }
         public void SetDuration(float duration)

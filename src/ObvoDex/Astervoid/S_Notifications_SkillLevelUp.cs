@@ -38,11 +38,11 @@ namespace ObvoDex.Astervoid
         #endregion
         #region Build-In Methods
 
-        private void Start()
+        private void Awake()
         {
-            // Subscribing in Start means the event raised for this object's own creation does not
+            // The event for this object's own creation is raised before it is made, so it does not
             // move it.
-            S_Notifications.OnNewNotification += NewNotificationWasSend;
+            S_Notifications.OnNewLevelUpNotification += NewNotificationWasSend;
         }
         #endregion
 
@@ -61,7 +61,7 @@ namespace ObvoDex.Astervoid
         {
             // Removes the handler from the static event so a destroyed notification is never
             // called.
-            S_Notifications.OnNewNotification -= NewNotificationWasSend;
+            S_Notifications.OnNewLevelUpNotification -= NewNotificationWasSend;
         }
         public void SetNotificationText(string text)
         {
@@ -71,6 +71,7 @@ namespace ObvoDex.Astervoid
         public void SetNotificationImage(Sprite sprite)
         {
             myImage.enabled = true;
+            myImage.gameObject.SetActive(true);
             myImage.sprite = sprite;
         }
         public void SetDuration(float duration)
@@ -102,8 +103,8 @@ namespace ObvoDex.Astervoid
             Destroy(gameObject);
         }
         /// <summary>
-        /// Shifts up 85 anchored units per new notification, including simple ones, since both
-        /// listen to S_Notifications.OnNewNotification.
+        /// Shifts up 85 anchored units per new level-up notification, the ones that share its
+        /// container.
         /// </summary>
         private void NewNotificationWasSend()
         {

@@ -119,7 +119,7 @@ public class S_UI_WorldPositionMarker : MonoBehaviour
         worldCanvas.transform.position = targetToMark.position;
         
         // Lasse den Marker zur Kamera schauen
-        markerInstance.transform.forward = targetCamera.transform.position - worldCanvas.transform.position;
+        markerInstance.transform.forward = worldCanvas.transform.position - targetCamera.transform.position;
         
         // Stays between -0.05 and 0.05, so the child scales between 0.95 and 1.05 and moves up or
         // down by at most 0.05.
