@@ -116,6 +116,13 @@ namespace Tests
             Assert.DoesNotContain(Log, bar);
             player.voidoliteUnits = player.voidoliteNeeded;
             Assert.Contains(Log + "Drive your ship through the portal", play.Run("wait 2.6", "show"));
+
+            // A mission shown while the last one still fades out can be completed in its turn.
+            S_MissionLog.instance.CompleteMission("find_voidolite2");
+            S_MissionLog.instance.ShowMission("next", "Next");
+            Assert.Contains(Log + "Next", play.Run("wait 1", "show"));
+            S_MissionLog.instance.CompleteMission("next");
+            Assert.DoesNotContain(Log, play.Run("wait 1", "show"));
         }
 
         /// <summary>Shows the screen each second until the ending's buttons are up; the ending texts in the order they first appeared.</summary>

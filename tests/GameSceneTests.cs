@@ -1,3 +1,4 @@
+using ObvoDex.Astervoid;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -72,6 +73,9 @@ namespace Tests
             Assert.Contains("Menu_ConfirmRestart/Title", play.Run("press Escape", "click Button_Restart", "show"));
             Assert.Contains("Slide1/Text", play.Run("click Button_ConfirmRestart", "wait 3", "show"));
             Assert.Equal(0, S_Player.instance.oilUnits);
+            // The old HUD's alive-status panels let go of the player's static event with the reload.
+            var alive = (System.Delegate)typeof(S_Player).GetField("OnAliveStatusChanged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            Assert.All(alive.GetInvocationList(), handler => Assert.True((Object)handler.Target));
 
             play.Run("hold Space 1.2", "press Escape", "click Button_Quit");
             Assert.False(Engine.QuitRequested);
@@ -113,6 +117,17 @@ namespace Tests
             Assert.Equal(2, shown.Length);
             Assert.Equal(85, shown[0].anchoredPosition.y - shown[1].anchoredPosition.y);
             Assert.DoesNotContain("Notification(Clone)", play.Run("wait 4.5", "show"));
+
+            // Two shown in one frame stand apart too; simple ones leave the level-up ones in their own container.
+            S_Notifications.instance.ShowLevelUpNotification("Level up");
+            Transform levelUp = GameObject.Find("LevelUpNotifications").transform.GetChild(0);
+            Vector2 levelUpAt = ((RectTransform)levelUp).anchoredPosition;
+            S_Notifications.instance.ShowSimpleNotification("One");
+            S_Notifications.instance.ShowSimpleNotification("Two");
+            play.Run("wait 0.1");
+            shown = GameObject.Find("SimpleNotifications").transform.Cast<RectTransform>().ToArray();
+            Assert.Equal(85, shown[0].anchoredPosition.y - shown[1].anchoredPosition.y);
+            Assert.Equal(levelUpAt, ((RectTransform)levelUp).anchoredPosition);
         }
 
         [Fact]
@@ -123,6 +138,9 @@ namespace Tests
             foreach (string kind in new[] { "Asteroid_Big", "Asteroid(", "Asteroid_Energy", "Asteroid_Oil", "SpaceDebris", "Asteroid_Voidolite" })
                 Assert.Contains(field, o => o.name.StartsWith(kind));
             Assert.All(field, o => Assert.True(o.transform.position.magnitude >= 15 && o.transform.parent == null));
+            // Each body's mass follows its own size.
+            SpawnParameters big = GameObject.Find("EnvironmentGenerator").GetComponent<S_EnvironmentGenerator>().spawnParameters_BigAsteroids;
+            Assert.All(field.Where(o => o.name.StartsWith("Asteroid_Big")), o => Assert.Equal(big.mass * o.transform.localScale.x, o.GetComponent<Rigidbody>().mass, 2));
 
             GameObject rock = field.First(o => o.name.StartsWith("Asteroid("));
             Vector3 start = rock.transform.position;

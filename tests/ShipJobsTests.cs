@@ -179,7 +179,7 @@ namespace Tests
         }
 
         [Fact]
-        public void HitsRaiseTheUnderAttackNoticeAtMostEveryFiveSeconds()
+        public void HitsBreakAModuleAtZeroAndOtherwiseRaiseTheUnderAttackNoticeAtMostEveryFiveSeconds()
         {
             Play play = Start();
             S_PlayerShip.instance.electricGenerator.systemHealth = 100;
@@ -188,6 +188,18 @@ namespace Tests
             Assert.Single(two.Split('\n'), l => l.Contains("Text: Ship is under attack"));
             S_PlayerShip.instance.electricGenerator.systemHealth = 100;
             Assert.Contains("Text: Ship is under attack", play.Run("wait 5", "press Mouse0", "wait 0.2", "show"));
+
+            // A hit that leaves a module at exactly 0 breaks it: the bat's 35, a voidmite's 15.
+            S_PlayerShip.instance.electricGenerator.systemHealth = 35;
+            string broken = play.Run("wait 0.6", "press Mouse0", "wait 0.2", "show", "inspect Light_Cabin");
+            Assert.Contains("Text: GENERATOR HAS BEEN DESTROYED", broken);
+            Assert.Contains("Light_Cabin: active false", broken);
+            S_PlayerShip.instance.thrusters.systemHealth = S_PlayerShip.instance.detector.systemHealth = 15;
+            S_PlayerShip.instance.thrusters.DealDamage(15);
+            S_PlayerShip.instance.detector.DealDamage(15);
+            string others = play.Run("wait 0.1", "show");
+            Assert.Contains("Text: THRUSTERS HAS BEEN DESTROYED", others);
+            Assert.Contains("Text: DETECTOR HAS BEEN DESTROYED", others);
         }
 
         [Fact]

@@ -100,12 +100,15 @@ namespace Tests
             var spawner = S_GeneralControl.instance.enemySpawner;
             for (int i = 0; i < cap + 2; i++) spawner.ForceSpawn();
             Assert.Equal(cap, spawner.transform.childCount);
-            // Each one near the player, within the spawner's reach.
+            // Each one near the player, within the spawner's reach, at the player's height and out of view.
             Vector3 player = GameObject.FindGameObjectWithTag("Player").transform.position;
             foreach (Transform enemy in spawner.transform)
             {
                 Assert.NotNull(enemy.GetComponent<M_Voidmite>());
                 Assert.True((enemy.position - player).magnitude <= 25.01f, "spawned at " + enemy.position);
+                Assert.Equal(player.y, enemy.position.y, 3);
+                Vector3 view = Camera.main.WorldToViewportPoint(enemy.position);
+                Assert.False(view.x >= 0 && view.x <= 1 && view.y >= 0 && view.y <= 1 && view.z > 0, "in view at " + enemy.position);
             }
 
             spawner.ClearAllEnemies();
