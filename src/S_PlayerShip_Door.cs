@@ -92,10 +92,8 @@ public class S_PlayerShip_Door : MonoBehaviour
         // If the door was shut in the meantime the pending close does nothing.
         if (isOpen)
         {
-            isOpen = false;
-            // This close bypasses SetDoorState, so it stops a move already running itself.
-            if (doorCoroutine != null) StopCoroutine(doorCoroutine);
-            doorCoroutine = StartCoroutine(MoveDoorParts(false));
+            // Closed as a request is, so a move already running is stopped first.
+            SetDoorState(false);
         }
     }
 

@@ -105,7 +105,7 @@ public class S_PlayerShip_Modules_Thrusters : MonoBehaviour
     public void DealDamage(float damage)
     {
         float prevHealth = systemHealth;
-        // Health clamps at 0 and only the hit that crosses zero reports the break; other hits
+        // Health clamps at 0 and only the hit that brings it to zero reports the break; other hits
         // raise the under-attack notice.
         systemHealth -= damage;
         if (systemHealth <= 0)
