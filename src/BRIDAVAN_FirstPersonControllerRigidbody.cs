@@ -60,7 +60,7 @@ public class BRIDAVAN_FirstPersonControllerRigidbody : MonoBehaviour
         rb.useGravity = false;
         // Physics must not rotate the body; AlignWithGravity and HandleLook own its rotation.
         rb.freezeRotation = true;
-        rb.mass = 0.1f / 1;
+        rb.mass = 0.1f;
 
         Cursor.lockState = CursorLockMode.Locked;
         Cursor.visible = false;
@@ -161,7 +161,7 @@ public class BRIDAVAN_FirstPersonControllerRigidbody : MonoBehaviour
         rb.freezeRotation = true;
 
         enabled = true;
-        rb.mass = 0.1f / 1;
+        rb.mass = 0.1f;
 
         // Camera height and capsule size match: a 1.4 tall capsule centred 0.7 up puts its bottom
         // at the body origin.

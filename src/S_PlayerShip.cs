@@ -25,7 +25,7 @@ public class S_PlayerShip : MonoBehaviour
     void Awake()
     {
         instance = this;
-        playerEnemyTarget = S_GeneralControl.instance.s_FirstPersonControllerInSpace as IEnemyTarget;
+        playerEnemyTarget = S_GeneralControl.instance.s_FirstPersonControllerInSpace;
         enemyTargets = new List<IEnemyTarget>();
         // Needs at least three weak point transforms, each with an IEnemyTarget component; fewer
         // throws during Awake.

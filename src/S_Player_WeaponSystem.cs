@@ -256,7 +256,7 @@ public class S_Player_WeaponSystem : MonoBehaviour
 
         // Capsule from the camera to attackDistance ahead; at 1.5 and radius 0.25 it reaches about
         // 1.75 units. A collider carrying both components takes both effects.
-        Collider[] affectedColliders = Physics.OverlapCapsule(startPosition, startPosition + attackDistance * forwardDirection, attackRadius, (int)affectAttackLayermask);
+        Collider[] affectedColliders = Physics.OverlapCapsule(startPosition, startPosition + attackDistance * forwardDirection, attackRadius, affectAttackLayermask);
         foreach (Collider col in affectedColliders)
         {
             M_Voidmite voidmite = col.gameObject.GetComponent<M_Voidmite>();

@@ -21,7 +21,7 @@ public class S_VFX : MonoBehaviour
     {
         // Prefabs may be stored inactive, so each copy is activated explicitly. These methods
         // never destroy the spawned objects.
-        GameObject newObject = (GameObject)Instantiate(prefab_ParticlesOil);
+        GameObject newObject = Instantiate(prefab_ParticlesOil);
         newObject.SetActive(true);
 
         newObject.transform.position = position;
@@ -29,7 +29,7 @@ public class S_VFX : MonoBehaviour
 
     public void VoidmiteKilled(Vector3 position)
     {
-        GameObject newObject = (GameObject)Instantiate(prefab_ParticlesVoidmite);
+        GameObject newObject = Instantiate(prefab_ParticlesVoidmite);
         newObject.SetActive(true);
 
         newObject.transform.position = position;
@@ -37,7 +37,7 @@ public class S_VFX : MonoBehaviour
 
     public void AsteroidDestroyed_Energy(Vector3 position)
     {
-        GameObject newObject = (GameObject)Instantiate(prefab_ParticlesEnergy);
+        GameObject newObject = Instantiate(prefab_ParticlesEnergy);
         newObject.SetActive(true);
 
         newObject.transform.position = position;
@@ -45,7 +45,7 @@ public class S_VFX : MonoBehaviour
 
     public void AsteroidDestroyed_Voidolite(Vector3 position)
     {
-        GameObject newObject = (GameObject)Instantiate(prefab_ParticlesVoidolite);
+        GameObject newObject = Instantiate(prefab_ParticlesVoidolite);
         newObject.SetActive(true);
 
         newObject.transform.position = position;
