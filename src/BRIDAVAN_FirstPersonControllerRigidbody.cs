@@ -177,8 +177,7 @@ public class BRIDAVAN_FirstPersonControllerRigidbody : MonoBehaviour
         float distance = 0.0f;
         if( groundPlane.Raycast( ray, out distance ) )
         {
-            Vector3 targetPosition = ray.GetPoint( distance );
-            transform.position = targetPosition;
+            transform.position = ray.GetPoint( distance );
         }
         EnableCamera();
     }
@@ -248,8 +247,7 @@ public class BRIDAVAN_FirstPersonControllerRigidbody : MonoBehaviour
             // into or bouncing on it once grounded.
             if (Vector3.Dot(rb.linearVelocity, gravityDirection.normalized) > 0)
             {
-                Vector3 newVelocity = rb.linearVelocity - Vector3.Project(rb.linearVelocity, gravityDirection);
-                rb.linearVelocity = newVelocity;
+                rb.linearVelocity = rb.linearVelocity - Vector3.Project(rb.linearVelocity, gravityDirection);
             }
         }
     }

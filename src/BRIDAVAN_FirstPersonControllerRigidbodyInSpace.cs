@@ -70,8 +70,7 @@ public class BRIDAVAN_FirstPersonControllerRigidbodyInSpace : MonoBehaviour, IEn
         float distance = 0.0f;
         if( groundPlane.Raycast( ray, out distance ) )
         {
-            Vector3 targetPosition = ray.GetPoint( distance );
-            groundTargetPosition = targetPosition;
+            groundTargetPosition = ray.GetPoint( distance );
         }
         
         bool salir = false;
@@ -113,12 +112,12 @@ public class BRIDAVAN_FirstPersonControllerRigidbodyInSpace : MonoBehaviour, IEn
                 3.0f * Time.deltaTime);
             }
 
-            bool A =  (distanceToTarget < 0.15f );
-            bool B =  Vector3.Distance(S_GeneralControl.instance.s_firstPersonController.playerCamera.transform.localPosition, Vector3.up * 1.4f) < 0.1f;
+            bool bodyOnFloor =  (distanceToTarget < 0.15f );
+            bool cameraAtHeadHeight =  Vector3.Distance(S_GeneralControl.instance.s_firstPersonController.playerCamera.transform.localPosition, Vector3.up * 1.4f) < 0.1f;
 
             // Ends only when the body is within 0.15 of the floor point and the camera is within
             // 0.1 of head height; if the floor point can't be reached, the loop never ends.
-            if (A && B )
+            if (bodyOnFloor && cameraAtHeadHeight )
             {
                 salir = true;
             }

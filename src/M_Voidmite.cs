@@ -418,8 +418,7 @@ public class M_Voidmite : MonoBehaviour
         // Picks a point anywhere within a sphere of wanderRadius around startPosition, including
         // above or below it.
         Vector3 randomDirection = Random.insideUnitSphere * wanderRadius;
-        Vector3 potentialTarget = startPosition + randomDirection;
-        wanderTarget = potentialTarget;
+        wanderTarget = startPosition + randomDirection;
     }
 
     private void LookAtTarget(Vector3 target)

@@ -205,11 +205,11 @@ public class S_EnvironmentGenerator : MonoBehaviour
 
                 // Normalising gives a random unit direction, so the speed equals randomVelocity
                 // exactly. For example, 0.5 gives a speed of 0.5.
-                Vector3 randomForce = Random.insideUnitSphere.normalized;
+                Vector3 randomDirection = Random.insideUnitSphere.normalized;
 
                 float randomVelocity = Random.Range(parameters.minVelocity, parameters.maxVelocity);
 
-                rb.linearVelocity = randomForce * randomVelocity;
+                rb.linearVelocity = randomDirection * randomVelocity;
                 // insideUnitSphere is not normalised here, so spin magnitude ranges from 0 up to
                 // randomVelocity.
                 rb.angularVelocity = Random.insideUnitSphere * randomVelocity;

@@ -183,16 +183,16 @@ public class S_Interactables_BasicLever : MonoBehaviour, IInteractable
     }
 
     // CHANGING LEVER STATE
-    public void SetLeverStateNoNotify(bool s)
+    public void SetLeverStateNoNotify(bool newState)
     {
         // A lever already in that state keeps its pose instead of swinging away and back.
-        if (leverCurrentState == s) return;
-        leverCurrentState = s;
+        if (leverCurrentState == newState) return;
+        leverCurrentState = newState;
         DefineVisuals();
     }
-    public void SetLeverState(bool s)
+    public void SetLeverState(bool newState)
     {
-        leverCurrentState = s;
+        leverCurrentState = newState;
         DefineVisuals();
         if (OnLeverStateChanged != null)
         {

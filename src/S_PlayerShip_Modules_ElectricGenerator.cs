@@ -86,7 +86,7 @@ public class S_PlayerShip_Modules_ElectricGenerator : MonoBehaviour
         }
     }
 
-    public bool IsSystemRead()
+    public bool IsSystemReady()
     {
         return (systemHealth > 0 && moduleEnabled);
     }

@@ -27,7 +27,7 @@ public class S_PlayerShip_Modules_Thrusters : MonoBehaviour
     {
         moduleLever.OnLeverStateChanged -= LeverHasChanged;
     }
-    public bool IsSystemRead()
+    public bool IsSystemReady()
     {
         return (systemHealth > 0 && moduleEnabled);
     }

@@ -84,7 +84,7 @@ public class S_PlayerShip_Modules_VoidChamber : MonoBehaviour
     /// The lever's new value is ignored; the current state alone decides whether the inside door
     /// opens or closes.
     /// </summary>
-    public void LeverInsideShipChangedState(bool s)
+    public void LeverInsideShipChangedState(bool newState)
     {
         if (currentState == ChamberState.Closed)
         {
@@ -104,7 +104,7 @@ public class S_PlayerShip_Modules_VoidChamber : MonoBehaviour
         }
     }
 
-    public void LeverInsideChamberChangedState(bool s)
+    public void LeverInsideChamberChangedState(bool newState)
     {
         if (currentState == ChamberState.OpenToTheShip)
         {
@@ -122,14 +122,14 @@ public class S_PlayerShip_Modules_VoidChamber : MonoBehaviour
 
     #region COOOOOOROUTINES
 
-    private IEnumerator Coroutine_InsideDoorChangeState(bool b)
+    private IEnumerator Coroutine_InsideDoorChangeState(bool open)
     {
         // Locked for 0.4 + 0.5 = 0.9 s, the full door move.
         leverInsideTheShip.LockLever();
 
         yield return new WaitForSeconds(0.4f);
         
-        doorInside.SetDoorState(b);
+        doorInside.SetDoorState(open);
         
         yield return new WaitForSeconds(0.5f);
         

@@ -21,7 +21,7 @@ public class S_UI_SystemStatusIndicator : MonoBehaviour
     /// </summary>
     void Update()
     {
-        if (S_PlayerShip.instance.electricGenerator.IsSystemRead())
+        if (S_PlayerShip.instance.electricGenerator.IsSystemReady())
         {
             imageGenerator.color = enabledColor;
         }
@@ -30,7 +30,7 @@ public class S_UI_SystemStatusIndicator : MonoBehaviour
             imageGenerator.color = disabledColor;
         }
 
-        if (S_PlayerShip.instance.thrusters.IsSystemRead())
+        if (S_PlayerShip.instance.thrusters.IsSystemReady())
         {
             imageThruster.color = enabledColor;
         }
@@ -39,7 +39,7 @@ public class S_UI_SystemStatusIndicator : MonoBehaviour
             imageThruster.color = disabledColor;
         }
 
-        if (S_PlayerShip.instance.detector.IsSystemRead())
+        if (S_PlayerShip.instance.detector.IsSystemReady())
         {
             imageDetector.color = enabledColor;
         }
