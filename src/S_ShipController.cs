@@ -208,7 +208,7 @@ public class S_ShipController : MonoBehaviour
 
         // Mouse-Controlled Rotation
         mouseX = Input.GetAxis("Mouse X") * mouseSensitivityX;
-        // With invertYAxis false the sign is -1, so moving the mouse up pitches the nose down
+        // With invertYAxis false the sign is -1, so moving the mouse up pitches the nose up
         // through the torque in ApplyRotation.
         mouseY = Input.GetAxis("Mouse Y") * mouseSensitivityY*(invertYAxis?1:-1);
 
