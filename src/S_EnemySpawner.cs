@@ -89,10 +89,13 @@ public class S_EnemySpawner : MonoBehaviour
         }
 
         Vector3? spawnPosition = FindValidSpawnPosition();
-        float spawnDistanceFromPlayer = Random.Range(minSpawnDistanceFromPlayer, maxSpawnDistanceFromPlayer);
         // Only when no valid position was found is a point within a sphere of the player, up to
         // maxSpawnDistanceFromPlayer, used instead.
-        spawnPosition ??= playerTransform.position + (spawnDistanceFromPlayer * Random.insideUnitSphere);
+        if (spawnPosition == null)
+        {
+            float spawnDistanceFromPlayer = Random.Range(minSpawnDistanceFromPlayer, maxSpawnDistanceFromPlayer);
+            spawnPosition = playerTransform.position + (spawnDistanceFromPlayer * Random.insideUnitSphere);
+        }
 
         GameObject enemy = Instantiate(enemyPrefab, spawnPosition.Value, Quaternion.identity, transform);
 
